@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using GVM.StateModule;
 using GVM.UI;
 
-namespace GVM {
+namespace GVM.DebugWindow {
     /// <summary>
     /// Barra de estado para mostrar información sobre el estado de la máquina virtual.
     /// </summary>

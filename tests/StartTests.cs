@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using GVM.DebugWindow;
+using GVM.UI;
+using Xunit;
+
+// Windows Forms under Mono wants one thread of tests.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GVM.Tests {
+    public class StartTests {
+
+        private static readonly string Example =
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "examples", "cuadrados.pila");
+
+        [Fact]
+        public void LoadPutsTheProgramInTheWindow() {
+            using (DebugForm form = new DebugForm(delegate { }, delegate { })) {
+                MessagesWindow messages;
+                Assert.True(Launcher.Load(form, Example, out messages));
+                Assert.Null(messages);
+                Assert.Equal(Example + " - Depurador de Lenguaje de Pila", form.Text);
+            }
+        }
+
+        [Fact]
+        public void ErrorsAreListedByLineAndKeepTheLoadedProgram() {
+            string bad = Path.GetTempFileName();
+            File.WriteAllText(bad, "nada 3\n#rara\npush\n");
+            using (DebugForm form = new DebugForm(delegate { }, delegate { })) {
+                MessagesWindow messages;
+                Launcher.Load(form, Example, out messages);
+                string title = form.Text;
+
+                Assert.False(Launcher.Load(form, bad, out messages));
+                Assert.Equal(title, form.Text);
+                using (messages) {
+                    var rows = messages.View.Items.Cast<ListViewItem>()
+                        .Select(item => item.Text + " " + item.SubItems[1].Text);
+                    Assert.Equal(new[] { "1 Error", "2 Warning", "3 Error" }, rows);
+                }
+            }
+            File.Delete(bad);
+        }
+    }
+}
