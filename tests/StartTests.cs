@@ -37,6 +37,7 @@ namespace GVM.Tests {
                 Assert.False(Launcher.Load(form, bad, out messages));
                 Assert.Equal(title, form.Text);
                 using (messages) {
+                    messages.Show();
                     var rows = messages.View.Items.Cast<ListViewItem>()
                         .Select(item => item.Text + " " + item.SubItems[1].Text);
                     Assert.Equal(new[] { "1 Error", "2 Warning", "3 Error" }, rows);

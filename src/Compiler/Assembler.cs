@@ -152,11 +152,11 @@ namespace GVM.Compiler
 
             foreach (FunctionInfo info in program.SymbolicInfo.Functions)
             {
+                Function f;
                 if (!called.Contains(info.Name))
                     Warning(info.Line, "#FUNC '" + info.Name + "' no corresponde a ninguna función llamada");
-                foreach (Function f in functions.Values)
-                    if (f.Name == info.Name && f.Info == null)
-                        f.Info = info;
+                else if ((f = functions[addresses[info.Name]]).Info == null)
+                    f.Info = info;
             }
 
             return Errors.Count > 0 ? null : program;

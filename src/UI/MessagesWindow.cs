@@ -22,7 +22,6 @@ namespace GVM.UI {
                 View.AppendError(message);
             foreach (AnalysisMessage message in assembler.Warnings)
                 View.AppendWarning(message);
-            View.Sort();
             View.Dock = DockStyle.Fill;
 
             Button close = new Button();
