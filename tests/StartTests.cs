@@ -19,7 +19,7 @@ namespace GVM.Tests {
         public void LoadPutsTheProgramInTheWindow() {
             using (DebugForm form = new DebugForm(delegate { }, delegate { })) {
                 MessagesWindow messages;
-                Assert.True(Launcher.Load(form, Example, out messages));
+                Assert.NotNull(Launcher.Load(form, Example, out messages));
                 Assert.Null(messages);
                 Assert.Equal(Example + " - Depurador de Lenguaje de Pila", form.Text);
             }
@@ -34,7 +34,7 @@ namespace GVM.Tests {
                 Launcher.Load(form, Example, out messages);
                 string title = form.Text;
 
-                Assert.False(Launcher.Load(form, bad, out messages));
+                Assert.Null(Launcher.Load(form, bad, out messages));
                 Assert.Equal(title, form.Text);
                 using (messages) {
                     messages.Show();

@@ -471,8 +471,8 @@ namespace GVM.Actions
 		private bool RetExecuted(VirtualMachine vm, int executed)
 		{
 			// Only a Ret from the captured function stops the run; returns from nested calls to
-			// other functions are passed over.
-			return (vm.LastExecuted.Instruction is Ret) && (vm.LastExecuted.Instruction.Function == functionToExit);
+			// other functions are passed over, and so is the Ret run before this call began.
+			return executed > 0 && (vm.LastExecuted.Instruction is Ret) && (vm.LastExecuted.Instruction.Function == functionToExit);
 		}
 
 		override public Image Image { get { return GVM.Properties.Resources.ExitProc; } }
@@ -506,8 +506,9 @@ namespace GVM.Actions
 
 		private bool CallIsCurrent(VirtualMachine vm, int executed)
 		{
+			// The Call standing current when the rewind begins is the function's own, not its caller's.
 			Call c = vm.Current.Instruction as Call;
-			if (c == null) return false;
+			if (c == null || executed == 0) return false;
 			// Stops on a Call into the procedure that was active when the rewind began, which for
 			// recursion is the nearest such call going back.
 			return c.TargetFunction == functionToCall;

@@ -41,9 +41,9 @@ namespace GVM.UI {
         /// <summary>
         /// Assembles the file and, when it has no errors, puts a new machine for it into the form;
         /// otherwise the form keeps what it had. messages holds the assembler's messages, or null
-        /// when there are none; the caller shows it.
+        /// when there are none; the caller shows it. Returns the new machine, or null.
         /// </summary>
-        public static bool Load(DebugForm form, string fileName, out MessagesWindow messages) {
+        public static VirtualMachine Load(DebugForm form, string fileName, out MessagesWindow messages) {
             string text = File.ReadAllText(fileName, Encoding.Default);
             Assembler assembler = new Assembler();
             Program program = assembler.Assemble(fileName, text);
@@ -52,10 +52,11 @@ namespace GVM.UI {
             if (assembler.Errors.Count + assembler.Warnings.Count > 0)
                 messages = new MessagesWindow(fileName, assembler);
             if (program == null)
-                return false;
+                return null;
 
-            form.SetModel(new VirtualMachine(program, new ViewESManager(form.esView)), text);
-            return true;
+            VirtualMachine vm = new VirtualMachine(program, new ViewESManager(form.esView));
+            form.SetModel(vm, text);
+            return vm;
         }
 
         /// <summary>
@@ -66,7 +67,7 @@ namespace GVM.UI {
             MessagesWindow messages;
             bool loaded;
             try {
-                loaded = Load(form, fileName, out messages);
+                loaded = Load(form, fileName, out messages) != null;
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
                 MessageBox.Show("No se ha podido leer el fichero '" + fileName + "':\r\n" + e.Message,

@@ -33,9 +33,10 @@ namespace GVM.Views
 
         private void button1_Click(object sender, EventArgs e)
         {
-            // Hiding rather than closing ends ShowDialog but keeps the form alive, so the same
-            // instance is shown again for later reads.
-            this.Hide();
+            // Setting the result rather than closing ends ShowDialog but keeps the form alive, so
+            // the same instance is shown again for later reads; Mono leaves the owner disabled
+            // after a plain Hide.
+            this.DialogResult = DialogResult.OK;
         }
     }
 }

@@ -25,12 +25,12 @@ namespace GVM.Views
         // readint
         public int ReadInt()
         {
-            if (inputBox.InvokeRequired)
+            if (esView.InvokeRequired)
             {
                 // Dialogs must run on the UI thread, so the calling thread blocks here until the
                 // value is returned.
                 return (int)
-                    inputBox.Invoke(
+                    esView.Invoke(
                         new GetInt(delegate { return ReadInt(); })
                     );
             }
@@ -71,10 +71,10 @@ namespace GVM.Views
         // readbyte
         public byte ReadByte()
         {
-            if (inputBox.InvokeRequired)
+            if (esView.InvokeRequired)
             {
                 return (byte)
-                    inputBox.Invoke(
+                    esView.Invoke(
                         new GetByte(delegate { return ReadByte(); })
                     );
             }
@@ -100,10 +100,10 @@ namespace GVM.Views
         // readreal
         public float ReadReal()
         {
-            if (inputBox.InvokeRequired)
+            if (esView.InvokeRequired)
             {
                 return (float)
-                    inputBox.Invoke(
+                    esView.Invoke(
                         new GetReal(delegate { return ReadReal(); })
                     );
             }
