@@ -272,7 +272,7 @@ namespace GVM.StateModule
         {
             List<Block> blocks = new List<Block>();
             for (int a = address; a < address + size; a = blocks[blocks.Count - 1].NextAddress)
-                blocks.Add(state.ListOf(a) == state.GetStaticBlocks() ? state.GetStaticBlock(a) : state.GetStackBlock(a));
+                blocks.Add(a < state.SP ? state.GetStaticBlock(a) : state.GetStackBlock(a));
             return blocks;
         }
 
@@ -418,6 +418,7 @@ namespace GVM.StateModule
         /// </summary>
         private void Call(Call call)
         {
+            Jump(call.Argument);
             Function function = call.TargetFunction;
             int bp = state.SP - 4;
 
@@ -456,7 +457,6 @@ namespace GVM.StateModule
             state.Write(DataType.Int, state.SP + 2, retAddress);
             state.Write(DataType.Int, state.SP, state.BP);
             state.BP = state.SP;
-            Jump(call.Argument);
         }
 
         /// <summary>
