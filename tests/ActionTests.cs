@@ -178,38 +178,65 @@ namespace GVM.Tests
             Assert.Same(vm.Program[20], codeView.SelectedInstruction);
             new SelectIP(vm, codeView).Exec();
             Assert.Same(vm.Program[5], codeView.SelectedInstruction);
+
+            // With the selection already on the IP, Ver IP still scrolls the listing back to it.
+            System.Drawing.Point ipInView = codeView.AutoScrollPosition;
+            codeView.AutoScrollPosition = new System.Drawing.Point(0, 400);
+            Assert.NotEqual(ipInView, codeView.AutoScrollPosition);
+            new SelectIP(vm, codeView).Exec();
+            Assert.Equal(ipInView, codeView.AutoScrollPosition);
         }
 
         [Fact]
-        public void RetornarRunsToTheReturnOfTheCurrentFunction()
+        public void RetornarRunsToTheReturnOfTheCurrentActivation()
         {
-            RunTo(36);
-            int bp = vm.State.BP;
-            Exec(new ExecuteProcedure(vm));
-            Assert.IsType<Ret>(vm.LastExecuted.Instruction);
-            Assert.Same(vm.Program[34], vm.Current.Instruction);
-            Assert.True(vm.State.BP > bp);
-
-            // Right after a return into the same function, it runs on to that function's return.
+            // From the start of fact(3), the returns of its recursive calls are passed over.
+            RunTo(18);
             Exec(new ExecuteProcedure(vm));
             Assert.Same(vm.Program[35], vm.LastExecuted.Instruction);
+            Assert.Same(vm.Program[9], vm.Current.Instruction);
+
+            // Right after its own recursive call returns, it runs on to its return into its caller.
+            RunTo(34);
+            int bp = vm.State.BP;
+            Exec(new ExecuteProcedure(vm));
+            Assert.Same(vm.Program[35], vm.LastExecuted.Instruction);
+            Assert.Same(vm.Program[34], vm.Current.Instruction);
+            Assert.True(vm.State.BP > bp);
         }
 
         [Fact]
-        public void InvocacionRewindsToTheCallOfTheCurrentFunction()
+        public void InvocacionRewindsToTheCallThatMadeTheCurrentActivation()
         {
-            RunTo(36);
+            // After its own recursive call has returned, it goes back past that call.
+            RunTo(34);
             int bp = vm.State.BP;
             Exec(new RewindToCall(vm));
             Assert.Same(vm.Program[33], vm.Current.Instruction);
-            Assert.True(vm.State.BP > bp);
+            Exec(new StepAction(vm));
+            Assert.Equal(bp, vm.State.BP);
 
-            // Standing on a recursive call, it goes back to the call of the function that makes it.
-            int executed = vm.Executed;
-            bp = vm.State.BP;
+            // Standing on its own recursive call, it goes back to the call that made it too.
+            RunTo(33);
             Exec(new RewindToCall(vm));
             Assert.Same(vm.Program[33], vm.Current.Instruction);
-            Assert.True(vm.Executed < executed && vm.State.BP > bp);
+            Exec(new StepAction(vm));
+            Assert.Equal(bp, vm.State.BP);
+        }
+
+        private class ClickedMemoryView : GVM.Views.MemoryViews.MemoryView
+        {
+            public void RightClick() { OnMouseClick(new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0)); }
+        }
+
+        [Fact]
+        public void RightClickWithNoBlockUnderTheSmartTagOpensNothing()
+        {
+            using (ClickedMemoryView view = new ClickedMemoryView())
+            {
+                view.SetModel(vm, codeView);
+                view.RightClick();
+            }
         }
 
         [Fact]

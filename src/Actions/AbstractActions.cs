@@ -443,6 +443,7 @@ namespace GVM.Actions
 		protected PauseCondition retExecuted;
 		private VirtualMachine vm;
 		private Function functionToExit;
+		private int bpToExit;
 
 		public ExecuteProcedure(VirtualMachine vm)
 		{
@@ -454,9 +455,10 @@ namespace GVM.Actions
 		{
 			TraceExceptionsThread t = new TraceExceptionsThread("ExecuteProcedureUserAction", () =>
 				{
-					// The function is captured on the worker thread just before running, so
-					// RetExecuted compares against the procedure active when the run starts.
+					// The function and BP are captured on the worker thread just before running, so
+					// RetExecuted compares against the activation current when the run starts.
 					functionToExit = vm.Current.Instruction.Function;
+					bpToExit = vm.State.BP;
 					vm.RunTo(retExecuted);
 				});
 			t.Start();			
@@ -470,9 +472,10 @@ namespace GVM.Actions
 
 		private bool RetExecuted(VirtualMachine vm, int executed)
 		{
-			// Only a Ret from the captured function stops the run; returns from nested calls to
-			// other functions are passed over, and so is the Ret run before this call began.
-			return executed > 0 && (vm.LastExecuted.Instruction is Ret) && (vm.LastExecuted.Instruction.Function == functionToExit);
+			// Only the Ret run with the captured BP stops the run; returns from nested calls,
+			// recursive ones included, are passed over.
+			return (vm.LastExecuted.Instruction is Ret) && (vm.LastExecuted.Instruction.Function == functionToExit)
+				&& vm.LastExecuted.BP == bpToExit;
 		}
 
 		override public Image Image { get { return GVM.Properties.Resources.ExitProc; } }
@@ -487,6 +490,7 @@ namespace GVM.Actions
 		protected PauseCondition isCall;
 		private VirtualMachine vm;
 		private Function functionToCall;
+		private int bpToCall;
 
 		public RewindToCall(VirtualMachine vm)
 		{
@@ -499,6 +503,7 @@ namespace GVM.Actions
 			// The target is recorded before rewinding because the current instruction changes on
 			// each step back.
 			functionToCall = vm.Current.Instruction.Function;
+			bpToCall = vm.State.BP;
 			vm.RewindTo(isCall);
 		}
 
@@ -506,12 +511,11 @@ namespace GVM.Actions
 
 		private bool CallIsCurrent(VirtualMachine vm, int executed)
 		{
-			// The Call standing current when the rewind begins is the function's own, not its caller's.
 			Call c = vm.Current.Instruction as Call;
-			if (c == null || executed == 0) return false;
-			// Stops on a Call into the procedure that was active when the rewind began, which for
-			// recursion is the nearest such call going back.
-			return c.TargetFunction == functionToCall;
+			if (c == null) return false;
+			// Stops on the Call that made the activation current when the rewind began: the one
+			// whose new BP, below the 4 bytes of saved BP and return address, is the captured BP.
+			return c.TargetFunction == functionToCall && vm.State.SP - 4 == bpToCall;
 		}
 
 		public override Image Image { get { return GVM.Properties.Resources.ToCall; } }

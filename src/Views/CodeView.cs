@@ -415,7 +415,8 @@ namespace GVM.Views
                 // past the list.
                 int newLineIndex = InstructionIndex(value);
 
-                if (oldLineIndex == newLineIndex)
+                // The same line is still scrolled into view when it is hidden.
+                if (oldLineIndex == newLineIndex && IsLineVisible(newLineIndex))
                     return;
 
                 selectedLineIndex = newLineIndex;

@@ -358,9 +358,8 @@ namespace GVM.Views.MemoryViews
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
-            // Right-clicking uses the block under the smart tag; nothing checks here that one is
-            // set.
-            if (e.Button == MouseButtons.Right)
+            // Right-clicking uses the block under the smart tag; with none set it opens nothing.
+            if (e.Button == MouseButtons.Right && blockWithSmartTag != null)
                 ShowContextMenu(blockWithSmartTag, e.X, e.Y);
         }
 
