@@ -55,22 +55,24 @@ namespace GVM.DebugWindow {
             // changed on the thread that created them, so the update is posted there. BeginInvoke
             // does not wait, so values are read when the posted update runs, not when the event
             // fired.
-            if (InvokeRequired) {
-                BeginInvoke((MethodInvoker)delegate {
+            MethodInvoker update = delegate {
 
-                    // Actualizar información visual
-                    SuspendLayout();
+                // Actualizar información visual
+                SuspendLayout();
 
-                    state.Text = "Ejecutando...";
-                    state.Image = GVM.Properties.Resources.Run;
-                    // While running, the registers and stack size show placeholders; UpdateOnPause
-                    // writes the real values again.
-                    registers.Text = "IP = ????   SP = ????   BP = ????";
-                    stackSize.Text = "Pila ??? bytes";
+                state.Text = "Ejecutando...";
+                state.Image = GVM.Properties.Resources.Run;
+                // While running, the registers and stack size show placeholders; UpdateOnPause
+                // writes the real values again.
+                registers.Text = "IP = ????   SP = ????   BP = ????";
+                stackSize.Text = "Pila ??? bytes";
 
-                    ResumeLayout();
-                });
-            }
+                ResumeLayout();
+            };
+            if (InvokeRequired)
+                BeginInvoke(update);
+            else
+                update();
         }
 
         void vm_VMProgress(VirtualMachine vm) {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
@@ -113,6 +114,25 @@ namespace GVM.Tests
             Assert.Equal(2, vm.Executed);
             Assert.False(((Variable)vm.State.GetStaticBlock(0)).Initialized);
             Assert.Equal(1020, vm.State.SP);
+        }
+
+        [Fact]
+        public void ARealIsReadWithADecimalPointInAnyCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                File.WriteAllText(file, "inf\nhalt\n");
+                MessagesWindow messages;
+                input = "1.5";
+                new StepAction(Launcher.Load(form, file, out messages)).Exec();
+                Assert.EndsWith(">Escriba un real: 1.5\r\n", Output);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

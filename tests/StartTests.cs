@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using GVM.DebugWindow;
 using GVM.UI;
@@ -23,6 +24,22 @@ namespace GVM.Tests {
                 Assert.Null(messages);
                 Assert.Equal(Example + " - Depurador de Lenguaje de Pila", form.Text);
             }
+        }
+
+        [Fact]
+        public void ClosingTheWindowBeforeAnyProgramIsLoadedThrowsNothing() {
+            // Exceptions from the window's handlers come out here.
+            Exception thrown = null;
+            ThreadExceptionEventHandler record = (sender, e) => thrown = e.Exception;
+            Application.ThreadException += record;
+            using (DebugForm form = new DebugForm(delegate { }, delegate { })) {
+                form.Show();
+                form.Close();
+                // Closing quits the application: the quit message is taken from the queue here.
+                Application.DoEvents();
+            }
+            Application.ThreadException -= record;
+            Assert.Null(thrown);
         }
 
         [Fact]

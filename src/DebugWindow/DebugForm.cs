@@ -174,7 +174,7 @@ namespace GVM.DebugWindow {
         /// application exits.
         /// </summary>
         private void exitOption_Click(object sender, EventArgs e) {
-            if (vm.Running) {
+            if (vm != null && vm.Running) {
                 vm.Pause();
             }
             Application.Exit();
@@ -211,7 +211,8 @@ namespace GVM.DebugWindow {
             openRequest();
         }
         private void aboutToolStripMenuItem_Click(object sender, EventArgs e) {
-            (new About.About()).ShowDialog();
+            using (About.About about = new About.About())
+                about.ShowDialog();
         }
         #endregion
 

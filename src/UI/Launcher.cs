@@ -21,7 +21,7 @@ namespace GVM.UI {
 
         [STAThread]
         public static void Main(string[] args) {
-            // ViewESManager.ReadReal parses reals with a comma in the current culture, on any thread.
+            // The program speaks Spanish: reals are shown with a decimal comma, on any thread.
             CultureInfo spanish = new CultureInfo("es-ES");
             Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = spanish;
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = spanish;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 using GVM.Instructions;
 
@@ -119,9 +120,9 @@ namespace GVM.Views
                 try
                 {
                     inputBox.SelectAndShow();
-                    // Dots become commas, so the parse expects a comma decimal separator in the
-                    // current culture.
-                    retorno = Single.Parse(inputBox.BoxText.Replace('.', ','));
+                    // Dots become commas, and the parse takes the comma as the decimal separator
+                    // whatever the current culture is.
+                    retorno = Single.Parse(inputBox.BoxText.Replace('.', ','), new CultureInfo("es-ES"));
                     comprobar = false;
                 }
                 catch (FormatException)

@@ -27,10 +27,6 @@ namespace GVM.DebugWindow.Views
             table.SetModel(vm, codeView);
         }
 
-        /// <summary>
-        /// Only disables when raised off the UI thread; a call already on the UI thread leaves the
-        /// control enabled.
-        /// </summary>
         private void vm_VMRunning(VirtualMachine vm)
         {
             if (InvokeRequired)
@@ -40,6 +36,8 @@ namespace GVM.DebugWindow.Views
                     this.Enabled = false;
                 });
             }
+            else
+                this.Enabled = false;
         }
 
         private void vm_VMReady(VirtualMachine vm)

@@ -86,17 +86,16 @@ namespace GVM.Views.MemoryViews
                 "Retroceder al momento de la reserva",
                 new RewindToBlockCreation(vm, localZone)));
 
-            // Both illegal-write actions use the first entry, so with several illegal writes they
-            // point at the earliest.
+            // Both illegal-write actions use the last entry, the one that FullInfo names.
             if (localZone.IllegalWrites.Count > 0) {
 
                 actions.Add(new BlockAction(
                     "Mostrar la instrucción que realizó la escritura ilegal",
-                    new SelectInstruction(vm, codeView, localZone.IllegalWrites[0].writer.Instruction)));
+                    new SelectInstruction(vm, codeView, localZone.IllegalWrites[localZone.IllegalWrites.Count - 1].writer.Instruction)));
 
                 actions.Add(new BlockAction(
                     "Retroceder al momento de la escritura ilegal",
-                    new GoToStateChange(vm, localZone.IllegalWrites[0].writer)));
+                    new GoToStateChange(vm, localZone.IllegalWrites[localZone.IllegalWrites.Count - 1].writer)));
             }
 
             return actions;
