@@ -99,9 +99,6 @@ namespace GVM.Views
         private RunToInstruction runToAction;
         private RewindToInstruction rewindToAction;
 
-        /// <summary>
-        /// Only takes effect when raised off the UI thread.
-        /// </summary>
         private void vm_VMRunning(VirtualMachine vm)
         {
             if (InvokeRequired)
@@ -111,6 +108,8 @@ namespace GVM.Views
                     this.Enabled = false;
                 });
             }
+            else
+                this.Enabled = false;
         }
 
         private void vm_VMReady(VirtualMachine vm)

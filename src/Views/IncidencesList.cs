@@ -65,10 +65,6 @@ namespace GVM.Views
             Items.Clear();
             lastExecuted = null;
         }
-        /// <summary>
-        /// Disabling is only queued when raised off the UI thread; a call on the UI thread leaves
-        /// the list enabled.
-        /// </summary>
         void vm_VMRunning(VirtualMachine vm)
         {
             if (InvokeRequired)
@@ -76,6 +72,8 @@ namespace GVM.Views
                 {
                     Enabled = false;
                 }));
+            else
+                Enabled = false;
         }
         /// <summary>
         /// Re-posts itself to the UI thread because the event can be raised from the thread running

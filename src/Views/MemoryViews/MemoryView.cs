@@ -136,12 +136,12 @@ namespace GVM.Views.MemoryViews
 
         private void vm_VMRunning(VirtualMachine vm)
         {
-            // The control is disabled only when the event comes from another thread; a call on the
-            // UI thread changes nothing.
             if (InvokeRequired)
                 BeginInvoke((MethodInvoker)delegate {
                     UpdateWhenRunning();
                 });
+            else
+                UpdateWhenRunning();
         }
 
         private void UpdateWhenRunning()
