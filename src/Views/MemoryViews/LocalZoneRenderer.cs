@@ -88,14 +88,15 @@ namespace GVM.Views.MemoryViews
 
             // Both illegal-write actions use the last entry, the one that FullInfo names.
             if (localZone.IllegalWrites.Count > 0) {
+                IllegalWrite last = localZone.IllegalWrites[localZone.IllegalWrites.Count - 1];
 
                 actions.Add(new BlockAction(
                     "Mostrar la instrucción que realizó la escritura ilegal",
-                    new SelectInstruction(vm, codeView, localZone.IllegalWrites[localZone.IllegalWrites.Count - 1].writer.Instruction)));
+                    new SelectInstruction(vm, codeView, last.writer.Instruction)));
 
                 actions.Add(new BlockAction(
                     "Retroceder al momento de la escritura ilegal",
-                    new GoToStateChange(vm, localZone.IllegalWrites[localZone.IllegalWrites.Count - 1].writer)));
+                    new GoToStateChange(vm, last.writer)));
             }
 
             return actions;
