@@ -17,15 +17,15 @@ namespace GVM.Views
             pos.X = -pos.X;
             pos.Y = -pos.Y;
             // Each address row is 16 pixels high, so SP 10 sits at y = 160.
-            int SP = vm.State.SP * 16;
+            int spY = vm.State.SP * PixelsPerByte;
             int top = pos.Y + lowerMargin;
             int bottom = pos.Y + ClientRectangle.Height - upperMargin;
             // Above the visible band the view scrolls so SP sits 16 px below the top; below it, SP
             // is centred. Inside the band the scroll position is left unchanged.
-            if (SP < top)
-                pos.Y = SP - lowerMargin;
-            else if (SP > bottom)
-                pos.Y = SP - ClientRectangle.Height / 2;
+            if (spY < top)
+                pos.Y = spY - lowerMargin;
+            else if (spY > bottom)
+                pos.Y = spY - ClientRectangle.Height / 2;
             AutoScrollPosition = pos;
             base.UpdateView();
         }

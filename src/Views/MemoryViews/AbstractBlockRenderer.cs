@@ -40,8 +40,8 @@ namespace GVM.Views.MemoryViews
             rightAlignment.LineAlignment = StringAlignment.Center;
         }
 
-        protected int AddressWidth { get { return 36; } }
-        protected int BytesWidth { get { return 24; } }
+        protected int AddressWidth { get { return MemoryView.AddressWidth; } }
+        protected int BytesWidth { get { return MemoryView.BytesWidth; } }
 
         /// <summary>
         /// Covers addresses firstAddress through lastAddress of the block, both included; this may
@@ -49,19 +49,19 @@ namespace GVM.Views.MemoryViews
         /// </summary>
         public void Render(Graphics g, Block block, int firstAddress, int lastAddress, int x, int firstY, int width, bool dark)
         {
-            int height = (lastAddress - firstAddress + 1) * 16;
+            int height = (lastAddress - firstAddress + 1) * MemoryView.PixelsPerByte;
             g.FillRectangle(AddressBackground, x + 1, firstY, AddressWidth, height);
             g.FillRectangle(BlockBackground(dark), x + AddressWidth + 2, firstY, width - AddressWidth - 3, height);
 
             ByteList bytes = vm.State.GetBytes(firstAddress, lastAddress - firstAddress + 1);
             // Text is centred vertically, so each row's baseline point is half a row (8 px) below
             // the top.
-            float y = firstY + 8;
+            float y = firstY + MemoryView.PixelsPerByte / 2;
             for (int address = firstAddress; address <= lastAddress; address++)
             {
                 DrawAddress(g, vm, block, address, y);
                 DrawByte(g, bytes[address - firstAddress], y);
-                y += 16;
+                y += MemoryView.PixelsPerByte;
             }
 
             // The top border is drawn only where the block really begins, not where a clipped part
@@ -73,7 +73,7 @@ namespace GVM.Views.MemoryViews
             // Content y is taken back to the block's first address, so a clipped block keeps its
             // text where it would be without clipping. For example, a block starting at 10 drawn
             // from address 12 gets y = firstY - 32.
-            DrawContent(g, block, contentX, firstY - (firstAddress - block.Start) * 16, width - contentX);
+            DrawContent(g, block, contentX, firstY - (firstAddress - block.Start) * MemoryView.PixelsPerByte, width - contentX);
         }
         private void DrawAddress(Graphics g, VirtualMachine vm, Block block, int address, float y)
         {
@@ -143,7 +143,7 @@ namespace GVM.Views.MemoryViews
             Variable var = block as Variable;
             if (var != null && var.LastWrite != null && var.LastWrite == vm.LastExecuted)
                 f = NewContentFont;
-            int blockSize = block.Size * 16;
+            int blockSize = block.Size * MemoryView.PixelsPerByte;
             
             GetStrings(block, out str1, ref color1, out str2, ref color2);
 
@@ -370,7 +370,7 @@ namespace GVM.Views.MemoryViews
         protected override void DrawContent(Graphics g, Block block, int x, int y, int width)
         {
             base.DrawContent(g, block, x, y, 0);
-            int height = block.Size * 16;
+            int height = block.Size * MemoryView.PixelsPerByte;
             g.DrawLine(pen, x - BytesWidth - 2 - ContentLeftPadding, y + height - 1, x + width, y + height - 1);
         }
 
