@@ -191,36 +191,36 @@ namespace GVM.Views
                 return;
 
             // Calculo primera linea visible y posición Y
-            Point AutoScroll = AutoScrollPosition;
+            Point scroll = AutoScrollPosition;
 
-            ev.Graphics.FillRectangle(marginColor, AutoScroll.X, 0, MarginWidth, Height);
-            ev.Graphics.FillRectangle(addressBackground, AutoScroll.X + MarginWidth + 1, 0, 44, Height);
+            ev.Graphics.FillRectangle(marginColor, scroll.X, 0, MarginWidth, Height);
+            ev.Graphics.FillRectangle(addressBackground, scroll.X + MarginWidth + 1, 0, 44, Height);
 
             // AutoScrollPosition.Y is zero or negative, so its negation is the pixel offset; e.g.
             // -40 with a 16 px font starts at line 2, drawn at y = -8.
-            int firstLineIndex = -AutoScroll.Y / normalFont.Height;
-            int y = firstLineIndex * normalFont.Height + AutoScroll.Y;
+            int firstLineIndex = -scroll.Y / normalFont.Height;
+            int y = firstLineIndex * normalFont.Height + scroll.Y;
 
             // Stops once y passes the visible height, so only visible lines are drawn.
-            for (int x = firstLineIndex; x < viewLines.Count && y < Height - AutoScroll.Y ; x++)
+            for (int lineIndex = firstLineIndex; lineIndex < viewLines.Count && y < Height - scroll.Y ; lineIndex++)
             {
-                ViewLine viewLine = viewLines[x];
+                ViewLine viewLine = viewLines[lineIndex];
 
                 if (viewLine.IsHighLevel)
                     ev.Graphics.DrawString(
-                        viewLine.Text, highLevelFont, highLevelColor, TextLeft + AutoScroll.X, y
+                        viewLine.Text, highLevelFont, highLevelColor, TextLeft + scroll.X, y
                     );
                 else if (viewLine.FirstInstruction == null)
                     ev.Graphics.DrawString(
-                        viewLine.Text, normalFont, lowLevelColor, TextLeft + AutoScroll.X, y
+                        viewLine.Text, normalFont, lowLevelColor, TextLeft + scroll.X, y
                     );
                 else
                 {
                     // The selection box is only drawn on executable lines and while enabled, that
                     // is, while the machine is paused.
-                    if (selectedLineIndex == x && this.Enabled)
+                    if (selectedLineIndex == lineIndex && this.Enabled)
                     {
-                        int rectLeft = AutoScroll.X + MarginWidth + 1;
+                        int rectLeft = scroll.X + MarginWidth + 1;
                         int rectWidth = ClientRectangle.Width - rectLeft;
                         ev.Graphics.FillRectangle(
                             selectionBackground,
@@ -235,20 +235,20 @@ namespace GVM.Views
                         );
                     }
 
-                    if (x == IPLineIndex && !vm.Finished && this.Enabled)
+                    if (lineIndex == IPLineIndex && !vm.Finished && this.Enabled)
                     {
-                        ev.Graphics.DrawImage(flecha, AutoScroll.X, y);
+                        ev.Graphics.DrawImage(flecha, scroll.X, y);
                         ev.Graphics.DrawString(
-                            viewLine.Text, currentIPFont, currentIPColor, TextLeft + AutoScroll.X, y
+                            viewLine.Text, currentIPFont, currentIPColor, TextLeft + scroll.X, y
                         );
                     }                    
                     else
                         ev.Graphics.DrawString(
-                            viewLine.Text, normalFont, instructionColor, TextLeft + AutoScroll.X, y
+                            viewLine.Text, normalFont, instructionColor, TextLeft + scroll.X, y
                         );
                     
                     ev.Graphics.DrawString(Format.LeadingZeros(viewLine.FirstInstruction.Address, 4), 
-                        normalFont, addressColor, AddressLeft + AutoScroll.X, y);
+                        normalFont, addressColor, AddressLeft + scroll.X, y);
                 }
                 y += normalFont.Height;
             }
@@ -262,7 +262,7 @@ namespace GVM.Views
 
         /// <summary>
         /// Vertical scrolling is not invalidated here; horizontal scroll shifts the margin and
-        /// addresses, which are drawn relative to AutoScroll.X.
+        /// addresses, which are drawn relative to AutoScrollPosition.X.
         /// </summary>
         protected override void OnScroll(ScrollEventArgs se)
         {
@@ -558,7 +558,7 @@ namespace GVM.Views
             Program program = vm.Program;
             int numInstrs = 0;
             string leadingSpaces = "";
-            string lowLevelText = null;
+            string lineText = null;
 
             // Interleaves source and instructions: source lines are read up to each instruction's
             // FromSourceLine, then that instruction is emitted.
@@ -566,8 +566,8 @@ namespace GVM.Views
             {
                 if (lastWrittenLine <= program[numInstrs].FromSourceLine)
                 {
-                    lowLevelText = highLevelStream.ReadLine();
-                    if (lowLevelText == null)
+                    lineText = highLevelStream.ReadLine();
+                    if (lineText == null)
                     {
                         // At end of source, this forces the remaining instructions to be emitted.
                         lastWrittenLine = int.MaxValue;
@@ -577,25 +577,25 @@ namespace GVM.Views
                     lastWrittenLine++;
                     // Tabs become three spaces so indentation measures consistently in the fixed
                     // font.
-                    lowLevelText = lowLevelText.Replace("\t", "   ");
-                    leadingSpaces = GetLeadingSpaces(lowLevelText);
-                    viewLines.Add(new ViewLine(lowLevelText, true));
+                    lineText = lineText.Replace("\t", "   ");
+                    leadingSpaces = GetLeadingSpaces(lineText);
+                    viewLines.Add(new ViewLine(lineText, true));
                 }
                 else
                 {
                     // Instructions take the indentation of the preceding source line.
-                    lowLevelText = leadingSpaces + program[numInstrs].ToString();
-                    viewLines.Add(new ViewLine(lowLevelText, program[numInstrs++]));
+                    lineText = leadingSpaces + program[numInstrs].ToString();
+                    viewLines.Add(new ViewLine(lineText, program[numInstrs++]));
                 }
 
-                width = Math.Max(width, (int) g.MeasureString(lowLevelText, normalFont).Width);
+                width = Math.Max(width, (int) g.MeasureString(lineText, normalFont).Width);
             }
 
             // Source lines after the last instruction are appended unchanged.
-            while ((lowLevelText = highLevelStream.ReadLine()) != null)
+            while ((lineText = highLevelStream.ReadLine()) != null)
             {
-                viewLines.Add(new ViewLine(lowLevelText, true));
-                width = Math.Max(width, (int) g.MeasureString(lowLevelText, normalFont).Width);
+                viewLines.Add(new ViewLine(lineText, true));
+                width = Math.Max(width, (int) g.MeasureString(lineText, normalFont).Width);
             }
 
             g.Dispose();

@@ -54,7 +54,7 @@ namespace GVM.Views
             this.codeView = codeView;
             Items.Clear();
             lastExecuted = null;
-            CreateContexMenu();
+            CreateContextMenu();
 
             vm.VMRunning += vm_VMRunning;
             vm.VMReady += vm_VMReady;
@@ -91,7 +91,7 @@ namespace GVM.Views
             }
             UpdateView();
         }
-        void CreateContexMenu()
+        void CreateContextMenu()
         {
             menu.Items.Clear();
             selectCommand = new SelectInstruction(vm, codeView);

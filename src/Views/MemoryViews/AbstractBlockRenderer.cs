@@ -78,20 +78,20 @@ namespace GVM.Views.MemoryViews
         private void DrawAddress(Graphics g, VirtualMachine vm, Block block, int address, float y)
         {
             PointF pos = new PointF(AddressWidth + 1 - AddressRightMargin, y);
-            string address_content = "";
+            string addressContent = "";
             // Register labels take the place of the address number; when SP and BP coincide both
             // are shown as "SP BP".
             if (address == vm.State.SP)
-                address_content = "SP";
+                addressContent = "SP";
             if (address == vm.State.BP)
             {
-                if (address_content.Length > 0)
-                    address_content += " BP";
+                if (addressContent.Length > 0)
+                    addressContent += " BP";
                 else
-                    address_content = "BP";
+                    addressContent = "BP";
             }
-            if (address_content.Length > 0)
-                g.DrawString(address_content, RegisterFont, RegisterColor, pos, rightAlignment);
+            if (addressContent.Length > 0)
+                g.DrawString(addressContent, RegisterFont, RegisterColor, pos, rightAlignment);
             else
                 g.DrawString(Format.LeadingZeros(address, 2), AddressFont, address == block.Start ? StartAddressColor : AddressColor, pos, rightAlignment);
         }
@@ -117,7 +117,7 @@ namespace GVM.Views.MemoryViews
         protected static readonly Font ContentFont = BytesFont;
         protected static readonly Font NewContentFont = new Font(ContentFont, FontStyle.Bold);
         protected static readonly int String2Tab = 40;
-        protected static readonly int MínimumSeparation = 12;
+        protected static readonly int MinimumSeparation = 12;
         protected static readonly Brush DefaultColor1 = Brushes.Black;
         protected static readonly Brush DefaultColor2 = new SolidBrush(Color.FromArgb(153, 153, 153));
         protected static readonly Brush InvalidContentColor = new SolidBrush(Color.FromArgb(240, 0, 0));
@@ -156,8 +156,8 @@ namespace GVM.Views.MemoryViews
             g.DrawString(str1, f, color1, origen, leftAlignment);
             if (block.Size > 3)
                 origen.Y += 16; // Siguiente línea
-            else if (l + MínimumSeparation > String2Tab)
-                origen.X += l + MínimumSeparation;
+            else if (l + MinimumSeparation > String2Tab)
+                origen.X += l + MinimumSeparation;
             else
                 origen.X += String2Tab;
             g.DrawString(str2, ContentFont, color2, origen, leftAlignment);
