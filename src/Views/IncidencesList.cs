@@ -168,10 +168,9 @@ namespace GVM.Views
             Dictionary<Instruction, InstructionIncidences> created = new Dictionary<Instruction, InstructionIncidences>();
             foreach (InstructionIncidences par in vm.State.Incidences)
             {
-                InstructionIncidences inci;
                 // Only the first incidence group of each instruction is listed, so an instruction
                 // run several times, as in a loop, contributes its messages once.
-                if (created.TryGetValue(par.CreatedBy.Instruction, out inci))
+                if (created.ContainsKey(par.CreatedBy.Instruction))
                     continue;
                 foreach (string inc in par.Incidences)
                     CreateItems(par.CreatedBy, inc);

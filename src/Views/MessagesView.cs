@@ -44,13 +44,9 @@ namespace GVM.Views
 
         private void AppendItem(AnalysisMessage msg, string nivel, int imageIndex)
         {
-            ListViewItem item;
-
-            var line = msg.Line;
-
             // The first column must hold the plain integer line, because LineComparer parses it
             // back.
-            item = new ListViewItem(line.ToString());
+            ListViewItem item = new ListViewItem(msg.Line.ToString());
             item.ImageIndex = imageIndex;
             item.SubItems.Add(nivel);
             item.SubItems.Add(msg.Info);

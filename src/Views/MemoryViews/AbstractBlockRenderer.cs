@@ -312,7 +312,7 @@ namespace GVM.Views.MemoryViews
             else
             {
                 string1 = "BP anterior";
-                string2 = (block as SavedBP).Value(vm);
+                string2 = value.Value(vm);
             }
         }
         public override string FullInfo(Block block)
@@ -396,7 +396,7 @@ namespace GVM.Views.MemoryViews
                     string1 = "Dirección de retorno";
                 else
                     string1 = "Retorno a '" + value.CreatedBy.Instruction.Function.Name + "'";
-                string2 = (block as RetAddress).Value(vm);
+                string2 = value.Value(vm);
             }
         }
         public override string FullInfo(Block block)

@@ -210,10 +210,9 @@ namespace GVM.Views.MemoryViews
 
             actions.Clear();
 
-            LocalVar variable = block as LocalVar;           
             // Same rule as in FullInfo: a local that came from an Enter offers no first-access
             // actions.
-            if (!(block.CreatedBy.Instruction is Enter)) {
+            if (!(local.CreatedBy.Instruction is Enter)) {
                 actions.Add(new BlockAction(
                     "Mostrar la instrucción que accedió por primera vez",
                     new SelectInstruction(vm, codeView, local.CreatedBy.Instruction)));
@@ -221,14 +220,14 @@ namespace GVM.Views.MemoryViews
                     "Retroceder al primer acceso",
                     new GoToStateChange(vm, local.CreatedBy)));
             }
-            if (variable.IllegalWrite != null) {
+            if (local.IllegalWrite != null) {
                 actions.Add(new BlockAction(
                     "Mostrar la instrucción que realizó la escritura ilegal",
                     new SelectInstruction(vm, codeView, local.IllegalWrite.writer.Instruction)));
                 actions.Add(new BlockAction(
                     "Retroceder al momento de la escritura ilegal",
                     new GoToStateChange(vm, local.IllegalWrite.writer)));
-            } else if (variable.LastWrite != null) {
+            } else if (local.LastWrite != null) {
                 actions.Add(new BlockAction(
                     "Mostrar la última escritura en la variable",
                     new SelectInstruction(vm, codeView, local.LastWrite.Instruction)));
